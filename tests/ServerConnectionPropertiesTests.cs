@@ -1,0 +1,67 @@
+using System.Linq;
+using System.Windows.Forms;
+using GenericConnection;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class ServerConnectionPropertiesTests
+{
+    static T Find<T>(Form form, string name) where T : Control
+    {
+        return (T)form.Controls.Find(name, true)[0];
+    }
+
+    static DataGridViewCell ValueCell(Form form, string property)
+    {
+        DataGridView grid = Find<DataGridView>(form, "ConnectionProperties");
+        return grid.Rows.Cast<DataGridViewRow>().Single(row => (string)row.Cells[0].Value == property).Cells[1];
+    }
+
+    // Types into the Value cell the way a user does: begin editing, replace the text, leave the cell.
+    static void Type(Form form, string property, string text)
+    {
+        DataGridViewCell cell = ValueCell(form, property);
+        cell.DataGridView.CurrentCell = cell;
+        cell.DataGridView.BeginEdit(true);
+        cell.DataGridView.EditingControl.Text = text;
+        cell.DataGridView.EndEdit();
+    }
+
+    static object Shown(Form form, string property)
+    {
+        return ValueCell(form, property).FormattedValue;
+    }
+
+    [Fact]
+    public void StartListsTheSettingsWithTheirLiveValues()
+    {
+        using (Form form = new ServerConnectionProperties())
+        {
+            form.Show();
+            Assert.Equal("(local)", Shown(form, "ServerInstance"));
+            Assert.Equal("True", Shown(form, "LoginSecure"));
+            Assert.Equal("", Shown(form, "Login"));
+            Assert.Equal("", Shown(form, "Password"));
+            Assert.Equal("15", Shown(form, "ConnectTimeout"));
+            Assert.Equal("False", Shown(form, "IsOpen"));
+            Assert.True(ValueCell(form, "IsOpen").ReadOnly);
+            Assert.False(ValueCell(form, "Login").ReadOnly);
+        }
+    }
+
+    [Fact]
+    public void EditingAValueSetsItOnTheConnection()
+    {
+        using (Form form = new ServerConnectionProperties())
+        {
+            form.Show();
+            Type(form, "ServerInstance", "127.0.0.1,1500");
+            Type(form, "ConnectTimeout", "5");
+            Type(form, "LoginSecure", "False");
+            Assert.Equal("127.0.0.1,1500", Shown(form, "ServerInstance"));
+            Assert.Equal("5", Shown(form, "ConnectTimeout"));
+            Assert.Equal("False", Shown(form, "LoginSecure"));
+        }
+    }
+}
