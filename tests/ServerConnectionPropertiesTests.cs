@@ -1,4 +1,7 @@
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using GenericConnection;
 using Xunit;
@@ -62,6 +65,45 @@ public class ServerConnectionPropertiesTests
             Assert.Equal("127.0.0.1,1500", Shown(form, "ServerInstance"));
             Assert.Equal("5", Shown(form, "ConnectTimeout"));
             Assert.Equal("False", Shown(form, "LoginSecure"));
+        }
+    }
+
+    [Fact]
+    public void ConnectTicksSuccessOnlyWhenTheServerAcceptsTheLogin()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        new Thread(() => SqlServerStandIn.Program.Accept(listener, "sa", "secret")) { IsBackground = true }.Start();
+        using (Form form = new ServerConnectionProperties())
+        {
+            form.Show();
+            Button connect = Find<Button>(form, "MakeConnection");
+            CheckBox success = Find<CheckBox>(form, "ConnectSuccess");
+            Type(form, "ServerInstance", "127.0.0.1," + port);
+            Type(form, "LoginSecure", "False");
+            Type(form, "Login", "sa");
+            Type(form, "Password", "secret");
+            connect.PerformClick();
+            Assert.True(success.Checked);
+            Assert.Equal("True", Shown(form, "IsOpen"));
+
+            Type(form, "Password", "wrong");
+            connect.PerformClick();
+            Assert.False(success.Checked);
+            Assert.Equal("False", Shown(form, "IsOpen"));
+
+            Type(form, "Password", "secret");
+            connect.PerformClick();
+            Assert.True(success.Checked);
+            TcpListener unused = new TcpListener(IPAddress.Loopback, 0);
+            unused.Start();
+            int closedPort = ((IPEndPoint)unused.LocalEndpoint).Port;
+            unused.Stop();
+            Type(form, "ServerInstance", "127.0.0.1," + closedPort);
+            Type(form, "ConnectTimeout", "1");    // the client retries a refused port until then
+            connect.PerformClick();
+            Assert.False(success.Checked);
         }
     }
 }
