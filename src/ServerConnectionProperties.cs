@@ -173,6 +173,10 @@ namespace GenericConnection
 
         private void ServerConnection_SizeChanged(object sender, EventArgs e)
         {
+          // Font scaling inside InitializeComponent resizes the window before the constructor has
+          // measured the gap; the controls keep their designed places until then.
+          if (makeConnectionBottomSpace == 0)
+            return;
          MakeConnection.Location = new Point(MakeConnection.Location.X, this.Height - makeConnectionBottomSpace - MakeConnection.Height);
           ConnectSuccess.Location = new Point(ConnectSuccess.Location.X, MakeConnection.Location.Y);
           int verticalSpaceStart = MakeConnection.Location.Y - (ConnectionProperties.Location.Y + ConnectionProperties.Height);

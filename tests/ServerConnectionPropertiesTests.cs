@@ -106,4 +106,27 @@ public class ServerConnectionPropertiesTests
             Assert.False(success.Checked);
         }
     }
+
+    [Fact]
+    public void ButtonAndGridFollowTheWindowsEdges()
+    {
+        using (Form form = new ServerConnectionProperties())
+        {
+            form.Show();
+            Button connect = Find<Button>(form, "MakeConnection");
+            CheckBox success = Find<CheckBox>(form, "ConnectSuccess");
+            DataGridView grid = Find<DataGridView>(form, "ConnectionProperties");
+            Assert.True(form.ClientRectangle.Contains(connect.Bounds));
+            int buttonTop = connect.Top;
+
+            form.Height += 100;
+            Assert.Equal(buttonTop + 100, connect.Top);
+            Assert.Equal(connect.Top, success.Top);
+            Assert.Equal(connect.Top, grid.Bottom);
+            int gridWidth = grid.Width;
+
+            form.Width += 100;
+            Assert.Equal(gridWidth + 100, grid.Width);
+        }
+    }
 }
