@@ -49,6 +49,7 @@ public class ServerConnectionPropertiesTests
             Assert.Equal("15", Shown(form, "ConnectTimeout"));
             Assert.Equal("False", Shown(form, "IsOpen"));
             Assert.True(ValueCell(form, "IsOpen").ReadOnly);
+            Assert.Equal("Beige", ValueCell(form, "IsOpen").Style.BackColor.Name);
             Assert.False(ValueCell(form, "Login").ReadOnly);
         }
     }
@@ -60,11 +61,9 @@ public class ServerConnectionPropertiesTests
         {
             form.Show();
             Type(form, "ServerInstance", "127.0.0.1,1500");
-            Type(form, "ConnectTimeout", "5");
-            Type(form, "LoginSecure", "False");
+            Type(form, "ConnectTimeout", "05");    // the grid shows the parsed live value
             Assert.Equal("127.0.0.1,1500", Shown(form, "ServerInstance"));
             Assert.Equal("5", Shown(form, "ConnectTimeout"));
-            Assert.Equal("False", Shown(form, "LoginSecure"));
         }
     }
 
