@@ -114,11 +114,23 @@ namespace GenericConnection
             {
               if (valueType.IsValueType) // it has a basic type... use the parser for that type
               {
-                MethodInfo MI = valueType.GetMethod("Parse", new Type[] { typeof(string) });
+                // A nullable property parses as its underlying type.
+                Type parseType = Nullable.GetUnderlyingType(valueType) ?? valueType;
+                MethodInfo MI = parseType.GetMethod("Parse", new Type[] { typeof(string) });
                 // Value types go through their static Parse(string). For an int property, typing
                 // "42" gives Int32.Parse("42") = 42. The target argument is ignored for a static
-                // method.
-                mip.SetValue(serverConnection, MI.Invoke(valueType, new Object[] { valueString }), null);
+                // method. An enum has no Parse(string) of its own, so it goes through Enum.Parse.
+                object value;
+                try
+                {
+                  value = parseType.IsEnum ? Enum.Parse(parseType, valueString) : MI.Invoke(parseType, new Object[] { valueString });
+                }
+                catch
+                {
+                  // Text that does not parse leaves the setting as it was, and the cell shows it again.
+                  return;
+                }
+                mip.SetValue(serverConnection, value, null);
               }
               else
               {

@@ -64,6 +64,9 @@ public class ServerConnectionPropertiesTests
             Type(form, "ConnectTimeout", "05");    // the grid shows the parsed live value
             Assert.Equal("127.0.0.1,1500", Shown(form, "ServerInstance"));
             Assert.Equal("5", Shown(form, "ConnectTimeout"));
+
+            Type(form, "ConnectTimeout", "abc");    // a typo keeps the value it had
+            Assert.Equal("5", Shown(form, "ConnectTimeout"));
         }
     }
 
