@@ -42,11 +42,11 @@ namespace GenericConnection
             ConnectionProperties.CellBeginEdit += new DataGridViewCellCancelEventHandler(ConnectionProperties_CellBeginEdit);
 
 
-            MemberInfo[] myMird = typeof(ServerConnection).GetMembers();
+            MemberInfo[] myMembers = typeof(ServerConnection).GetMembers();
             int newRow;
-            for (int i = 0; i < myMird.Length; ++i)
+            for (int i = 0; i < myMembers.Length; ++i)
             {
-              MemberInfo mi = myMird[i];
+              MemberInfo mi = myMembers[i];
               if (mi.MemberType == MemberTypes.Property || mi.MemberType == MemberTypes.Field)
               {
                 // Only properties can become writable. Fields always stay read-only in the grid.
