@@ -116,14 +116,14 @@ namespace GenericConnection
               {
                 // A nullable property parses as its underlying type.
                 Type parseType = Nullable.GetUnderlyingType(valueType) ?? valueType;
-                MethodInfo MI = parseType.GetMethod("Parse", new Type[] { typeof(string) });
+                MethodInfo parseMethod = parseType.GetMethod("Parse", new Type[] { typeof(string) });
                 // Value types go through their static Parse(string). For an int property, typing
                 // "42" gives Int32.Parse("42") = 42. The target argument is ignored for a static
                 // method. An enum has no Parse(string) of its own, so it goes through Enum.Parse.
                 object value;
                 try
                 {
-                  value = parseType.IsEnum ? Enum.Parse(parseType, valueString) : MI.Invoke(parseType, new Object[] { valueString });
+                  value = parseType.IsEnum ? Enum.Parse(parseType, valueString) : parseMethod.Invoke(parseType, new Object[] { valueString });
                 }
                 catch
                 {
@@ -143,8 +143,8 @@ namespace GenericConnection
               {
                 if (valueType.IsValueType)
                 {
-                  MethodInfo MI = valueType.GetMethod("Parse", new Type[] { typeof(string) });
-                  mif.SetValue(serverConnection, MI.Invoke(valueType, new Object[] { valueString }));
+                  MethodInfo parseMethod = valueType.GetMethod("Parse", new Type[] { typeof(string) });
+                  mif.SetValue(serverConnection, parseMethod.Invoke(valueType, new Object[] { valueString }));
                 }
                 else
                 {
