@@ -191,7 +191,6 @@ namespace GenericConnection
             return;
          MakeConnection.Location = new Point(MakeConnection.Location.X, this.Height - makeConnectionBottomSpace - MakeConnection.Height);
           ConnectSuccess.Location = new Point(ConnectSuccess.Location.X, MakeConnection.Location.Y);
-          int verticalSpaceStart = MakeConnection.Location.Y - (ConnectionProperties.Location.Y + ConnectionProperties.Height);
           int horizontalSpace = ConnectionProperties.Location.X;
           // The grid keeps its left margin on both sides and reaches down to the top of the
           // button.
