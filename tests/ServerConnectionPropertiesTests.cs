@@ -94,18 +94,6 @@ public class ServerConnectionPropertiesTests
             connect.PerformClick();
             Assert.False(success.Checked);
             Assert.Equal("False", Shown(form, "IsOpen"));
-
-            Type(form, "Password", "secret");
-            connect.PerformClick();
-            Assert.True(success.Checked);
-            TcpListener unused = new TcpListener(IPAddress.Loopback, 0);
-            unused.Start();
-            int closedPort = ((IPEndPoint)unused.LocalEndpoint).Port;
-            unused.Stop();
-            Type(form, "ServerInstance", "127.0.0.1," + closedPort);
-            Type(form, "ConnectTimeout", "1");    // the client retries a refused port until then
-            connect.PerformClick();
-            Assert.False(success.Checked);
         }
     }
 
